@@ -1,0 +1,67 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.ExceptionServices;
+using System.Windows.Forms;
+using Xunit;
+
+// The windows are shown one at a time on the test's own thread.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+static class UI
+{
+	// Runs a part's own message loop (its Main, a dialog's show(), ...) and, from inside it, each
+	// step in turn on the newest open window; then closes every window left open, so the loop ends.
+	public static void Run(Action loop, params Action<Form>[] steps)
+	{
+		ExceptionDispatchInfo failed = null;
+		int next = 0;
+		Timer timer = new Timer();
+		timer.Interval = 200;
+		timer.Tick += (s, e) =>
+		{
+			timer.Stop();
+			try { steps[next++](Application.OpenForms.Cast<Form>().Last()); }
+			catch (Exception ex) { failed = ExceptionDispatchInfo.Capture(ex); next = steps.Length; }
+			if (next < steps.Length) timer.Start();
+			else foreach (Form f in Application.OpenForms.Cast<Form>().Reverse().ToArray()) f.Close();
+		};
+		timer.Start();
+		loop();
+		timer.Dispose();
+		if (failed != null) failed.Throw();
+	}
+
+	// A program's start, as `mono PROGRAM.exe args` runs it.
+	public static void Main(Type program, params string[] args)
+	{
+		MethodInfo main = program.Assembly.EntryPoint;
+		main.Invoke(null, main.GetParameters().Length == 0 ? null : new object[] { args });
+	}
+
+	// A drop as Windows Forms hands it to a control: DragEnter, then DragDrop where it was taken.
+	public static DragDropEffects Drop(Control c, IDataObject data, int keyState)
+	{
+		DragEventArgs e = new DragEventArgs(data, keyState, 0, 0, DragDropEffects.All, DragDropEffects.None);
+		Raise(c, "OnDragEnter", e);
+		if (e.Effect != DragDropEffects.None) Raise(c, "OnDragDrop", e);
+		return e.Effect;
+	}
+
+	public static DragDropEffects DropFiles(Control c, params string[] paths)
+	{
+		return Drop(c, new DataObject(DataFormats.FileDrop, paths), 1);
+	}
+
+	// Raises a control's own event through its protected On... method, as Windows Forms does.
+	public static void Raise(Control c, string onEvent, EventArgs e)
+	{
+		c.GetType().GetMethod(onEvent, BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { e.GetType() }, null)
+			.Invoke(c, new object[] { e });
+	}
+
+	public static T Find<T>(Control c) where T : Control
+	{
+		return c.Controls.OfType<T>().FirstOrDefault() ?? c.Controls.Cast<Control>().Select(Find<T>).FirstOrDefault(x => x != null);
+	}
+}
