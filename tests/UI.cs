@@ -16,19 +16,30 @@ static class UI
 	{
 		ExceptionDispatchInfo failed = null;
 		int next = 0;
-		Timer timer = new Timer();
-		timer.Interval = 200;
-		timer.Tick += (s, e) =>
+		Action schedule = null;
+		// Each step has a timer of its own, set before the step runs, so that the next step (or the
+		// closing) can answer a window that the step opens; Mono fires no timer while its Tick runs.
+		schedule = () =>
 		{
-			timer.Stop();
-			try { steps[next++](Application.OpenForms.Cast<Form>().Last()); }
-			catch (Exception ex) { failed = ExceptionDispatchInfo.Capture(ex); next = steps.Length; }
-			if (next < steps.Length) timer.Start();
-			else foreach (Form f in Application.OpenForms.Cast<Form>().Reverse().ToArray()) f.Close();
+			Timer timer = new Timer();
+			timer.Interval = 200;
+			timer.Tick += (s, e) =>
+			{
+				timer.Dispose();
+				if (next >= steps.Length)
+				{
+					foreach (Form f in Application.OpenForms.Cast<Form>().Reverse().ToArray()) f.Close();
+					return;
+				}
+				int step = next++;
+				schedule();
+				try { steps[step](Application.OpenForms.Cast<Form>().Last()); }
+				catch (Exception ex) { failed = failed ?? ExceptionDispatchInfo.Capture(ex); next = steps.Length; }
+			};
+			timer.Start();
 		};
-		timer.Start();
+		schedule();
 		loop();
-		timer.Dispose();
 		if (failed != null) failed.Throw();
 	}
 
