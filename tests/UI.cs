@@ -16,16 +16,17 @@ static class UI
 	{
 		ExceptionDispatchInfo failed = null;
 		int next = 0;
+		Timer timer = null;
 		Action schedule = null;
 		// Each step has a timer of its own, set before the step runs, so that the next step (or the
 		// closing) can answer a window that the step opens; Mono fires no timer while its Tick runs.
 		schedule = () =>
 		{
-			Timer timer = new Timer();
-			timer.Interval = 200;
-			timer.Tick += (s, e) =>
+			Timer own = timer = new Timer();
+			own.Interval = 200;
+			own.Tick += (s, e) =>
 			{
-				timer.Dispose();
+				own.Dispose();
 				if (next >= steps.Length)
 				{
 					foreach (Form f in Application.OpenForms.Cast<Form>().Reverse().ToArray()) f.Close();
@@ -36,10 +37,11 @@ static class UI
 				try { steps[step](Application.OpenForms.Cast<Form>().Last()); }
 				catch (Exception ex) { failed = failed ?? ExceptionDispatchInfo.Capture(ex); next = steps.Length; }
 			};
-			timer.Start();
+			own.Start();
 		};
 		schedule();
 		loop();
+		timer.Dispose();
 		if (failed != null) failed.Throw();
 	}
 
