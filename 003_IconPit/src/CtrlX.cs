@@ -156,7 +156,7 @@ public class CtrlX : UserControl
 	// Keyboard codes differ from mouse codes: the key value sits above bit 8, and the Keys
 	// modifier flags shifted right by 8 give Shift 0x100, Control 0x200, Alt 0x400; for example
 	// Shift+Return is 13 << 8 | 0x100 = 0xD00.
-	int iModBtn = ev.KeyValue << 8 | ((int)ev.Modifiers >>8);
+	int iModBtn = (int)ev.KeyCode << 8 | ((int)ev.Modifiers >>8);
     onClickEvent(iModBtn);
  }
 
