@@ -29,7 +29,10 @@ static class UI
 				own.Dispose();
 				if (next >= steps.Length)
 				{
-					foreach (Form f in Application.OpenForms.Cast<Form>().Reverse().ToArray()) f.Close();
+					// the newest window a tick, until the loop ends: a window closed while it is still
+					// loading, under a message box, stays open
+					if (Application.OpenForms.Count > 0) Application.OpenForms.Cast<Form>().Last().Close();
+					schedule();
 					return;
 				}
 				int step = next++;
