@@ -40,8 +40,12 @@ public class IconPitTests
 			after = new[] { c.BackColor, c.ForeColor };
 			c.pInfoInterval = 0;
 			UI.Drop(c, new DataObject(DataFormats.FileDrop, new[] { "c.txt" }), 0x1 | 0x4);
-		});
-		Assert.Equal(new[] { "file a.txt\nb.txt 26", "file c.txt 11" }, got);
+			// a drop while the control has focus
+			c.pInfoInterval = 50;
+			UI.Raise(c, "OnGotFocus", EventArgs.Empty);
+			UI.Drop(c, new DataObject(DataFormats.FileDrop, new[] { "d.txt" }), 0x1);
+		}, f => UI.Raise(c, "OnLostFocus", EventArgs.Empty));
+		Assert.Equal(new[] { "file a.txt\nb.txt 26", "file c.txt 11", "file d.txt 1" }, got);
 		Assert.Equal(new[] { Color.FromArgb(unchecked((int)0xFF00FF00)), Color.FromArgb(unchecked((int)0xFF808080)) }, during);
 		Assert.Equal(new[] { Color.FromArgb(unchecked((int)0xFF102030)), SystemColors.WindowText }, after);
 		Assert.Equal(Color.FromArgb(unchecked((int)0xFF102030)), c.BackColor);
@@ -78,6 +82,12 @@ public class IconPitTests
 		UI.Raise(c, "OnKeyDown", new KeyEventArgs(Keys.Space));
 		UI.Raise(c, "OnKeyDown", new KeyEventArgs(Keys.Apps | Keys.Control));
 		UI.Raise(c, "OnKeyDown", new KeyEventArgs(Keys.A));
+		// and none is raised where the host hooked none
+		CtrlX bare = new CtrlX();
+		bare.pInfoInterval = 0;
+		UI.Raise(UI.Find<Label>(bare), "OnMouseClick", new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0));
+		UI.Raise(bare, "OnKeyDown", new KeyEventArgs(Keys.Return));
+		UI.DropFiles(bare, "a.txt");
 		Assert.Equal(new[] { "click 1", "click 2", "click 4", "double 1", "click D00", "click 2000", "click 5F00" }, got);
 
 		c.setFrRGB(0x112233);
@@ -101,7 +111,7 @@ public class IconPitTests
 
 		string name = c.getFontName();
 		c.setFont("", 20, 1, 3);
-		c.setFont("", 0, 9, 7);
+		c.setFont("", 0, 16, 7);
 		Assert.Equal(new object[] { name, 20f, 1, 3, "20 Point" },
 			new object[] { c.getFontName(), c.getFontSize(), c.getFontStyle(), c.getFontUnit(), c.getFontSizeStr() });
 

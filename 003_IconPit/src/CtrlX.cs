@@ -87,12 +87,12 @@ public class CtrlX : UserControl
 		if( i== l-1 ) s += FileList[i];
 		else s += FileList[i] + "\n";
 
-  	onDropFileEvent( s , iModBtn);
+  	onDropFileEvent?.Invoke( s , iModBtn);
   } else
   if(	iFlgDataType == 2 || evt.Data.GetDataPresent( DataFormats.UnicodeText, true ) ) {
 	s = (string)evt.Data.GetData(DataFormats.UnicodeText);
-	if( iFlgDataType == 2 )	onDropTextEvent( s , iModBtn);
-	else if( iFlgDataType == 3 )	onDropLinkEvent( s , iModBtn);
+	if( iFlgDataType == 2 )	onDropTextEvent?.Invoke( s , iModBtn);
+	else if( iFlgDataType == 3 )	onDropLinkEvent?.Invoke( s , iModBtn);
   }
  }
  private int infoInterval = 1000;	//default:1sec
@@ -114,7 +114,8 @@ public class CtrlX : UserControl
  }
  private void endInformDrop( Object obj, EventArgs ev ) {
   timerInfoDrop.Stop();
-  resetSignalColor();
+  // While the control has focus, the signal colours stay until it loses it.
+  if( !Focused ) resetSignalColor();
  }
 
 //----MouseClick-----
@@ -140,8 +141,8 @@ public class CtrlX : UserControl
   if( ( ModifierKeys & Keys.Control ) != 0 ) iModBtn |= 0x20;
   if( ( ModifierKeys & Keys.Alt ) != 0 ) iModBtn |= 0x40;
 
-  if( ev.Clicks == 2) onDoubleClickEvent(iModBtn);
-  else onClickEvent(iModBtn);
+  if( ev.Clicks == 2) onDoubleClickEvent?.Invoke(iModBtn);
+  else onClickEvent?.Invoke(iModBtn);
   // Clicks land on the label, so focus is taken explicitly to make the panel receive the KeyDown
   // events that follow.
   if( !Focused) Focus();
@@ -157,7 +158,7 @@ public class CtrlX : UserControl
 	// modifier flags shifted right by 8 give Shift 0x100, Control 0x200, Alt 0x400; for example
 	// Shift+Return is 13 << 8 | 0x100 = 0xD00.
 	int iModBtn = (int)ev.KeyCode << 8 | ((int)ev.Modifiers >>8);
-    onClickEvent(iModBtn);
+    onClickEvent?.Invoke(iModBtn);
  }
 
  public CtrlX()
@@ -214,9 +215,9 @@ public class CtrlX : UserControl
    // one attribute only.
    if( fontName == "" ) fontName = Font.Name;
    if( emSize <= 0 )    emSize = Font.Size;
-   // Values outside these ranges keep the current style or unit; 8 is the largest single FontStyle
-   // flag and 6 is the largest GraphicsUnit value.
-   if( style < 0 || style > 8 )   style = (int)Font.Style;
+   // Values outside these ranges keep the current style or unit; 15 is all the FontStyle flags
+   // together and 6 is the largest GraphicsUnit value.
+   if( style < 0 || style > 15 )   style = (int)Font.Style;
    if( unit < 0 || unit > 6 )    unit = (int)Font.Unit;
    Font = new Font( fontName, emSize ,
    (FontStyle)style , (GraphicsUnit)unit   );
@@ -275,24 +276,32 @@ public string getFontSizeStr() {
  }
  private Color ForeColor_keep;
  private Color BackColor_keep;
+ private bool flgSignal = false;
  /// <summary>
- /// The current colours are saved before the signal colours are applied, and resetSignalColor
- /// restores only this last save; the focus handlers and the drop timer both use the same pair.
+ /// The current colours are saved before the signal colours are applied, unless they already
+ /// show, and resetSignalColor restores that save; the focus handlers and the drop timer both use
+ /// the same pair.
  /// </summary>
  private void setSignalColor() {
+ if( !flgSignal ) {
  ForeColor_keep = ForeColor;
  BackColor_keep = BackColor;
+ }
+ flgSignal = true;
   ForeColor = Color.FromArgb( signalForeColor | unchecked( (int)0xff000000));
   BackColor = Color.FromArgb( signalBackColor | unchecked( (int)0xff000000));
  }
  private void resetSignalColor() {
+  flgSignal = false;
   ForeColor = ForeColor_keep;
   BackColor = BackColor_keep;
  }
  public void setImageFile(string path ) {	
   // An empty path removes the image.
   Image img = path== "" ? null : Image.FromFile( path );
+  Image imgOld = label1.Image;
   label1.Image = img;
+  if( imgOld != null ) imgOld.Dispose();
  }
 
 //--- other focus events
