@@ -28,6 +28,11 @@ public class UnsafeIETabsTests
 			Assert.Equal(Path.GetDirectoryName(page), Environment.CurrentDirectory);
 			Assert.Equal("a", Script(f).getArguments());
 		});
+		// a shortcut's bare name, from the current folder
+		string link = Pages.Link(page);
+		Environment.CurrentDirectory = Path.GetDirectoryName(link);
+		UI.Run(() => UI.Main(typeof(FormX), Path.GetFileName(link)),
+			f => Assert.Equal(Path.GetDirectoryName(page), Environment.CurrentDirectory));
 	}
 
 	// jobs 14 and 15: each drop opens a tab with its own arguments; a tab's button shows its page,

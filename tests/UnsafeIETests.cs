@@ -63,6 +63,11 @@ public class UnsafeIETests
 		string target = Pages.Make("page.hta");
 		UI.Run(() => UI.Main(typeof(FormX), Pages.Link(target)),
 			f => Assert.Equal(Path.GetDirectoryName(target), Environment.CurrentDirectory));
+		// a bare name, from the current folder
+		string link = Pages.Link(target);
+		Environment.CurrentDirectory = Path.GetDirectoryName(link);
+		UI.Run(() => UI.Main(typeof(FormX), Path.GetFileName(link)),
+			f => Assert.Equal(Path.GetDirectoryName(target), Environment.CurrentDirectory));
 
 		string before = Environment.CurrentDirectory;
 		string broken = Pages.Make("broken.lnk");

@@ -72,7 +72,7 @@ namespace unsafeIE
             if (flgPrimary) 
                 screen = System.Windows.Forms.Screen.PrimaryScreen;
             else
-                screen = System.Windows.Forms.Screen.FromPoint(new System.Drawing.Point(this.Size));
+                screen = System.Windows.Forms.Screen.FromPoint(this.Location);
             workingArea = screen.WorkingArea;
         }
 
@@ -134,8 +134,9 @@ namespace unsafeIE
                 get { return thisForm.sFormIconPath; }
                 set
                 {
-                    if (thisForm.Icon != null) thisForm.Icon.Dispose();
-                    if (value != "") thisForm.Icon = new Icon(value);
+                    Icon oldIcon = thisForm.Icon;
+                    thisForm.Icon = (value != "") ? new Icon(value) : null;
+                    if (thisForm.sFormIconPath != "") oldIcon.Dispose();
                     thisForm.sFormIconPath = value;
                 }
             }
@@ -230,7 +231,7 @@ private void browser1_DocumentCompleted(object sender,WebBrowserDocumentComplete
 	if (w.DocumentTitle == ""){
 		String sUrl = e.Url.ToString();
 		int nQ = sUrl.LastIndexOf('?');
-		if (nQ > -1) sUrl = sUrl.Substring(0,nQ + 1);
+		if (nQ > -1) sUrl = sUrl.Substring(0,nQ);
 		int nS = sUrl.LastIndexOf('/');
 		if (nS > -1) {
 			nS = nS + 1;
@@ -281,6 +282,7 @@ private void loadFile(string path){
 		sFilePath = path;
 		browser1.Navigate(path);
 	}else{
+		path = Path.GetFullPath(path);
 		string sExt = Path.GetExtension(path).ToLower();
 
 		if ((sExt == ".lnk") || (sExt == ".url")){
@@ -307,7 +309,7 @@ private void loadFile(string path){
 			Environment.CurrentDirectory = Path.GetDirectoryName(path);
 
 		if (sExt == ".hta"){
-			browser1.DocumentStream = File.OpenRead(path);
+			browser1.DocumentStream = new MemoryStream(File.ReadAllBytes(path));
 		}else
 			browser1.Navigate(path);
 	}
@@ -317,7 +319,7 @@ private string getLinkPath(string sFile)
 {
 	Shell32.Shell clsShell32; 
 	clsShell32 = new Shell32.ShellClass(); 
-	string sFolder = Path.GetDirectoryName(sFile);
+	string sFolder = Path.GetDirectoryName(Path.GetFullPath(sFile));
 
 	Shell32.Folder wtShellFolder =  clsShell32.NameSpace(sFolder);
 

@@ -80,7 +80,7 @@ namespace unsafeIE_tabs{
     public void detectWorkingArea(bool flgPrimary){
       Screen scnCrnt;
       if(flgPrimary) scnCrnt=Screen.PrimaryScreen;
-      else scnCrnt=Screen.FromPoint(new Point(this.Size));
+      else scnCrnt=Screen.FromPoint(this.Location);
       workingArea=scnCrnt.WorkingArea;
     }
     private void addTabAndPage(string path){
@@ -212,7 +212,7 @@ namespace unsafeIE_tabs{
         Control btnTab;
         tmpStr=e.Url.ToString();
         idx1=tmpStr.LastIndexOf('?');
-        if(idx1>-1) tmpStr=tmpStr.Substring(0,idx1+1);
+        if(idx1>-1) tmpStr=tmpStr.Substring(0,idx1);
         idx1=tmpStr.LastIndexOf('/');
         if(idx1>-1) if((idx1=idx1+1)<tmpStr.Length) tmpStr=tmpStr.Substring(idx1);
         idx1=Convert.ToInt32(browser.Name);
@@ -257,6 +257,7 @@ namespace unsafeIE_tabs{
         browser.Navigate(path);
         return;
       }
+      path=Path.GetFullPath(path);
       string sExt=Path.GetExtension(path).ToLower();
       if((sExt==".lnk")||(sExt==".url")){
         string sMsgErr="";
@@ -281,12 +282,12 @@ namespace unsafeIE_tabs{
         Environment.CurrentDirectory=Path.GetDirectoryName(path);
       }
       if(sExt==".hta"){
-        browser.DocumentStream=File.OpenRead(path);
+        browser.DocumentStream=new MemoryStream(File.ReadAllBytes(path));
       }else browser.Navigate(path);
     }
     private string getLinkPath(string sFile){
       Shell32.Shell objShell=new Shell32.ShellClass();
-      string sDir=System.IO.Path.GetDirectoryName(sFile);
+      string sDir=System.IO.Path.GetDirectoryName(System.IO.Path.GetFullPath(sFile));
       Shell32.Folder objFolder=objShell.NameSpace(sDir);
       if(objFolder==null) return "";
       string sApp_fileNm_Only=System.IO.Path.GetFileName(sFile);
@@ -327,8 +328,9 @@ namespace unsafeIE_tabs{
         return thisForm.getLinkPath(lnkPath);
       }
       public string iconPath{ get { return thisForm.sFormIconPath; } set{
-        if(thisForm.Icon!=null) thisForm.Icon.Dispose();
-        if(value!="") thisForm.Icon=new Icon(value);
+        Icon oldIcon=thisForm.Icon;
+        thisForm.Icon=(value!="")?new Icon(value):null;
+        if(thisForm.sFormIconPath!="") oldIcon.Dispose();
         thisForm.sFormIconPath=value;
       } }
       public string currentDirectory{ get { return Environment.CurrentDirectory; } set{ if(value!="") Environment.CurrentDirectory=value; } }
