@@ -8,6 +8,7 @@ public class XXXTestTests
 	public void EventEchoPropertyGuidsAndClassInfo()
 	{
 		XXX.Test t = new XXX.Test();
+		t.evtTest(1);
 		int got = 0;
 		t.farFuncX += n => got = n;
 		t.evtTest(42);

@@ -28,7 +28,7 @@ namespace XXX
         
         public void evtTest(int num)
         {
-            this.farFuncX(num);
+            if (this.farFuncX != null) this.farFuncX(num);
         }
         
         public string methodX(string str)
