@@ -31,9 +31,11 @@ public class XXXFormTests
 	{
 		XXX.FormX form = new XXX.FormX();
 		ManualResetEvent shown = new ManualResetEvent(false);
-		form.Shown += (s, e) => shown.Set();
+		ApartmentState apartment = ApartmentState.Unknown;
+		form.Shown += (s, e) => { apartment = Thread.CurrentThread.GetApartmentState(); shown.Set(); };
 		form.runApp();
 		Assert.True(shown.WaitOne(10000));
+		Assert.Equal(ApartmentState.STA, apartment);
 		form.Invoke(new Action(form.Close));
 	}
 }

@@ -103,9 +103,12 @@ namespace XXX
 
         public void runApp()
         {
-            // Runs the form's message loop on a pool thread, so the calling client is not blocked.
-            // Pool threads are not STA, which drag and drop relies on.
-            ThreadPool.QueueUserWorkItem(new WaitCallback(ThreadProc));
+            // Runs the form's message loop on a background STA thread, as drag and drop needs, so the
+            // calling client is not blocked.
+            Thread thread = new Thread(new ParameterizedThreadStart(ThreadProc));
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.IsBackground = true;
+            thread.Start();
         }
 
         public void ThreadProc(Object stateInfo)
