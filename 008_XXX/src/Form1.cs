@@ -94,7 +94,6 @@ namespace XXX
                 AnchorStyles.Top | AnchorStyles.Bottom |
                 AnchorStyles.Left | AnchorStyles.Right;
 
-            float sz = textBox1.Font.Size;
             textBox1.Font = new Font(textBox1.Font.Name, 12.0f,
                 textBox1.Font.Style, textBox1.Font.Unit);
 
@@ -127,10 +126,7 @@ namespace XXX
 
         public string getInfo1()
         {
-            string str = "";
-            str = this.ToString();
-            str = Application.ExecutablePath;
-            return str;
+            return Application.ExecutablePath;
         }
 
     } // end of class
