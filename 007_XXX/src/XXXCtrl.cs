@@ -20,7 +20,7 @@ namespace XXX
 		public delegate void TDelegate1(string paths);
 		public event TDelegate1 onDropFile;
 		private TextBox textBox1;
-		private void TestForm_DragEnter(object sender, DragEventArgs evt)
+		private void CtrlX_DragEnter(object sender, DragEventArgs evt)
 		{
 			if (evt.Data.GetDataPresent(DataFormats.FileDrop))
 			{
@@ -31,32 +31,32 @@ namespace XXX
 				evt.Effect = DragDropEffects.None;
 			}
 		}
-		private void TestForm_DragDrop(object sender, DragEventArgs evt)
+		private void CtrlX_DragDrop(object sender, DragEventArgs evt)
 		{
 			string[] files = (string[])evt.Data.GetData(DataFormats.FileDrop, false);
-			string sp1 = "";
-			string sp2 = "";
+			string paths = "";
+			string pathsCrLf = "";
 			for (int i=0;i<files.Length;i++)
 			{
-				sp1 = sp1 + files[i] + "\n";
+				paths = paths + files[i] + "\n";
 				// TextBox shows line breaks only for "\r\n", so the display copy uses CRLF while
 				// the event receives plain "\n".
-				sp2 = sp2 + files[i] + "\r\n";
+				pathsCrLf = pathsCrLf + files[i] + "\r\n";
 			}
-			textBox1.Text = sp2;
+			textBox1.Text = pathsCrLf;
 			// Copying to a local keeps an unsubscribe between the null check and the call from
 			// raising with null.
 			TDelegate1 handler = onDropFile;
 			if (handler != null)
 			{
-				handler(sp1);
+				handler(paths);
 			}
 		}
 
 		public CtrlX() {
 			AllowDrop = true;
-			DragDrop += new DragEventHandler(TestForm_DragDrop);
-			DragEnter += new DragEventHandler(TestForm_DragEnter);
+			DragDrop += new DragEventHandler(CtrlX_DragDrop);
+			DragEnter += new DragEventHandler(CtrlX_DragEnter);
 			Width=400;Height=300;
 
 			// TextBox

@@ -56,20 +56,20 @@ namespace XXX
             // FileDrop data is one full path per dropped item, folders included.
             string[] stPath = (string[])evt.Data.GetData(
                 DataFormats.FileDrop, false);   // ドロップされたデータを配列に読み出す
-            string text1 = "";
-            string text2 = "";
+            string paths = "";
+            string pathsCrLf = "";
             for (int i = 0; i < stPath.Length; i++)
             {
                 // The event payload ends each path with a bare "\n", so two paths give "a\nb\n".
-                text1 += stPath[i] + "\n";
+                paths += stPath[i] + "\n";
                 // The TextBox only breaks lines on "\r\n", so it gets a separate copy of the list.
-                text2 += stPath[i] + "\r\n";
+                pathsCrLf += stPath[i] + "\r\n";
             }
-            textBox1.Text = text2;
+            textBox1.Text = pathsCrLf;
             // onDropFileイベントを生起
             if (onDropFile != null)
             {
-                onDropFile(text1);
+                onDropFile(paths);
             }
         }
 
