@@ -197,10 +197,10 @@ namespace unsafeIE_tabs{
     }
     private void browser_DocumentTitleChanged(Object sender, EventArgs e){
       WebBrowser browser=(WebBrowser)sender;
-      int idxCreating=Convert.ToInt32(browser.Name);
+      int idxBrowser=Convert.ToInt32(browser.Name);
       string sTitle=browser.DocumentTitle;
-      if(idxCreating==idxCurrent) this.Text=sTitle;
-      Control btnTab=aryTabPanel[idxCreating].Controls[0];
+      if(idxBrowser==idxCurrent) this.Text=sTitle;
+      Control btnTab=aryTabPanel[idxBrowser].Controls[0];
       btnTab.Text=sTitle;
       ToolTipCompo.SetToolTip(btnTab,sTitle);
     }
@@ -208,7 +208,7 @@ namespace unsafeIE_tabs{
       WebBrowser browser=(WebBrowser)sender;
       if(browser.DocumentTitle==""){
         int idx1;
-        string tmpStr,tmpStr2;
+        string tmpStr;
         Control btnTab;
         tmpStr=e.Url.ToString();
         idx1=tmpStr.LastIndexOf('?');
