@@ -74,18 +74,17 @@ namespace XXX
         
         public string getInfo2()
         {
-            Assembly t = Assembly.GetExecutingAssembly();
-            string result = t.FullName + "\n" + t.CodeBase + "\n" + t.Location + "\n";
+            Assembly asm = Assembly.GetExecutingAssembly();
+            string result = asm.FullName + "\n" + asm.CodeBase + "\n" + asm.Location + "\n";
             result += "----\n";
-            Attribute att = Attribute.GetCustomAttribute(t, typeof(GuidAttribute));
+            Attribute att = Attribute.GetCustomAttribute(asm, typeof(GuidAttribute));
             if (att != null) result += ((GuidAttribute) att).Value + "\n";
             result += "----\n";
             // Only attribute type names are listed, not their values.
-            Attribute[] atts = Attribute.GetCustomAttributes(t);
+            Attribute[] atts = Attribute.GetCustomAttributes(asm);
             foreach (Attribute attr in atts)
             {
-                Type tt = attr.GetType();
-                result += tt.ToString() + "\n";
+                result += attr.GetType().ToString() + "\n";
             }
             return (result);
         }
