@@ -149,7 +149,7 @@ public class CtrlX : UserControl
  }
  
 
- private void fn_form_KeyDown(object sender,KeyEventArgs ev) {
+ private void fn_KeyDown(object sender,KeyEventArgs ev) {
   //KeyEvent of Carriage Return ,space and Application Key
    if( ev.KeyCode != Keys.Return && ev.KeyCode != Keys.Space
 			 && ev.KeyCode != Keys.Apps  ) return;
@@ -185,14 +185,14 @@ public class CtrlX : UserControl
   // click raises onClick for its first click before onDoubleClick.
   label1.MouseDoubleClick += new MouseEventHandler( fn_label1_MouseClick );
  //receive keys
-  KeyDown += new KeyEventHandler(fn_form_KeyDown);
+  KeyDown += new KeyEventHandler(fn_KeyDown);
   // Without the Selectable style and a tab stop, a UserControl holding only a label never takes
   // focus, and KeyDown never fires.
   SetStyle(ControlStyles.Selectable,true);
   TabStop = true;
   TabIndex = 0;
-  GotFocus += new EventHandler(fn_form_GotFocus);
-  LostFocus += new EventHandler(fn_form_LostFocus);
+  GotFocus += new EventHandler(fn_GotFocus);
+  LostFocus += new EventHandler(fn_LostFocus);
   Controls.Add(label1);
 
  }
@@ -305,10 +305,10 @@ public string getFontSizeStr() {
  }
 
 //--- other focus events
- private void fn_form_GotFocus(object sender,EventArgs ev) {
+ private void fn_GotFocus(object sender,EventArgs ev) {
   setSignalColor();
  }
- private void fn_form_LostFocus(object sender,EventArgs ev) {
+ private void fn_LostFocus(object sender,EventArgs ev) {
   resetSignalColor();
  }
 
